@@ -1,0 +1,33 @@
+using UnityEngine;
+
+//Tutorial: erzeugt wird die Rakete von AIPlayer
+public class AIWarhead : MonoBehaviour 
+{
+	public GameObject explosion;
+
+	void Update () 
+    {
+        //Zielrichtung wird von Kamera auf die Flares verlegt, wenn welche da sind
+        Vector3 add = Camera.main.transform.position;
+        if(GameObject.FindWithTag("Flares") != null)
+        {
+            add = GameObject.FindGameObjectsWithTag("Flares")[0].transform.position;
+        }
+        //Rakete richtet sich auf das Ziel aus und fliegt geradeaus darauf zu
+        transform.LookAt(add);
+        // Moves one unit per frame, so its speed depends on the frame rate.
+        transform.position += transform.forward;
+        //Explosion ausführen
+        if (Vector3.Distance(add, transform.position) < 10f)
+        {
+            //Wenn keine Flares aktiv sind, dem Spieler Schaden zufügen
+            if (GameObject.FindWithTag("Flares") == null)
+            {
+                GameObject.Find("Gameplay").GetComponent<PlayerHealth>().addDamage(35f);
+            }
+            Instantiate(explosion, transform.position, transform.rotation);
+            Destroy(this.gameObject);
+        }
+    }
+    
+}

@@ -50,10 +50,10 @@ for (int frame = 0; frame < 50 * 400 && !game.ScoreboardCanvas.activeSelf; frame
 		Player best = game.Players.OrderByDescending(p => p.kills).First();
 		Console.WriteLine($"{Time.time,6:F1}s a soldier falls; {kills} kills so far, most by {best.name} ({best.kills})");
 	}
-	// The gunship's gun: one hit after 20 s, one kill after 40 s, each on a live team-2 soldier.
-	if (!hit && Time.time >= 20)
+	// The gunship's gun: one hit after 5 s, one kill after 8 s, each on a live team-2 soldier.
+	if (!hit && Time.time >= 5)
 		hit = Shoot(40);
-	if (hit && !killed && Time.time >= 40)
+	if (hit && !killed && Time.time >= 8)
 		killed = Shoot(100);
 	if (Time.time >= nextReport)
 	{

@@ -511,14 +511,14 @@ public class AIPlayer : MonoBehaviour
             gameManager.addPointsToPlayer(sender, 100);
             if (GunshipDamage != 0)
             {
-                // Damage from the gunship (sender 0) that has built up so far is credited to
-                // player 0 on the kill and then cleared.
-                gameManager.addPointsToPlayer(0, GunshipDamage);
+                // Damage from the gunship (sender -1) that has built up so far is credited to
+                // the gunship (ID -1) on the kill and then cleared.
+                gameManager.addPointsToPlayer(-1, GunshipDamage);
                 GunshipDamage = 0;
             }
         }
-        //Sonst: Schaden vom Gunship (sender 0) speichern
-        else if(sender == 0)
+        //Sonst: Schaden vom Gunship (sender -1) speichern
+        else if(sender == -1)
 		{
 			GunshipDamage += damage;
 			gameManager.doneAIDamage();

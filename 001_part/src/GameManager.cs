@@ -114,7 +114,7 @@ public class GameManager:MonoBehaviour {
 			temp.instance.GetComponent<AIPlayer>().gameManager = this;
 			Players.Add(temp);
 		}
-		for (int i = 0; i < Team1Numb; i++){
+		for (int i = 0; i < Team2Numb; i++){
 			Player temp = new Player();
 			temp.playerID = UnityEngine.Random.Range(10000, 99999);
 			temp.teamID = 2;

@@ -34,7 +34,7 @@ public class StereoObject : MonoBehaviour {
 		Material temp = GetComponent<Renderer>().material;
 		temp.shader = Cyan;
 		GetComponent<Renderer>().material = temp;
-		Material temp2 = GetComponent<Renderer>().material;
+		Material temp2 = new Material(GetComponent<Renderer>().material);
 		temp2.shader= Red;
 		clone.GetComponent<Renderer>().material = temp2;
 	}

@@ -1,7 +1,6 @@
 // The engine's part: builds what Unity would load, the menu scene and the prefabs (game with its map,
 // soldier, rocket, explosion, score rows), with the names, tags and field values the scripts look up.
 // Art is blank: meshes, clips, sounds and shaders are placeholders with names. It holds no game logic.
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.AI;
@@ -186,7 +185,7 @@ public class GameScene
 		gunship.AddComponent<CameraShake>();
 		gunship.AddComponent<AudioSource>();
 		var guns = gunship.AddComponent<AudioManager>();
-		guns.fire = new[] { Sound("Gatling"), Sound("Bofors"), Sound("Howitzer"), Sound("Howitzer") };
+		guns.fire = new[] { Sound("Gatling"), Sound("Bofors"), Sound("Howitzer") };
 		guns.reloaded = Sound("Reloaded");
 
 		GameObject tips = Node("BattleTipps", game);

@@ -44,9 +44,10 @@ for (int frame = 0; frame < 50 * 400 && !game.ScoreboardCanvas.activeSelf; frame
 	if (gunship.health < lastHealth - 1)
 		Console.WriteLine($"{Time.time,6:F1}s the gunship is hit, health {gunship.health:F0}");
 	lastHealth = gunship.health;
-	if (game.Players.Sum(p => p.kills) > kills)
+	int killsNow = game.Players.Sum(p => p.kills);
+	if (killsNow > kills)
 	{
-		kills = game.Players.Sum(p => p.kills);
+		kills = killsNow;
 		Player best = game.Players.OrderByDescending(p => p.kills).First();
 		Console.WriteLine($"{Time.time,6:F1}s a soldier falls; {kills} kills so far, most by {best.name} ({best.kills})");
 	}

@@ -99,8 +99,10 @@ public class MenuTests
 	[Fact]
 	public void Achievements_GameEndAndWeaponRules()
 	{
-		AchievementManager achievements = Menu().Achievements;
-		achievements.OtherPlayerPoint();
+		GameScene scene = Menu(1, 1, 100);
+		AchievementManager achievements = scene.Achievements;
+		GameManager game = Play(scene);
+		Soldier(game, 2).GetDamage(100, Soldier(game, 1).playerID);
 		achievements.Gatling_Shot();
 		achievements.Boforce_Shot();
 		for (int i = 0; i < 11; i++)
@@ -108,14 +110,14 @@ public class MenuTests
 		Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_1" }, Reported);
 		achievements.Howitzer_Shot();
 		achievements.ChangedWeapon();
-		achievements.GameFinit();
-		Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_1", "YOUR_ACHIEVEMENT_ID_6", "YOUR_ACHIEVEMENT_ID_8" }, Reported);
 		achievements.Gatling_Kill();
-		achievements.GameFinit();
-		Assert.Contains("YOUR_ACHIEVEMENT_ID_9", Reported);
-		Assert.DoesNotContain("YOUR_ACHIEVEMENT_ID_10", Reported);
-		achievements.NewGame();
-		achievements.GameFinit();
+		game.TimeLeft = 0.06f;
+		GameScene.Frames(1);
+		Assert.Equal(new[] { "YOUR_ACHIEVEMENT_ID_1", "YOUR_ACHIEVEMENT_ID_6", "YOUR_ACHIEVEMENT_ID_8", "YOUR_ACHIEVEMENT_ID_2", "YOUR_ACHIEVEMENT_ID_9" }, Reported);
+		game.DestroyGame();
+		GameScene.Frames(1);
+		Play(scene).TimeLeft = 0.06f;
+		GameScene.Frames(1);
 		Assert.Contains("YOUR_ACHIEVEMENT_ID_10", Reported);
 	}
 

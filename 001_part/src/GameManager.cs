@@ -302,6 +302,7 @@ public class GameManager:MonoBehaviour {
 				temp.transform.Find("Deaths").GetComponent<Text>().color = new Color(255, 140, 0, 0.7f);
 			}
 		}
+		GameObject.Find("AchievementManager").SendMessage("GameFinit");
 	}
 
 	public void DestroyGame() {

@@ -90,7 +90,7 @@ namespace UnityEngine
 		}
 
 		internal static bool Alive(Component c) => !c.destroyed && c.gameObject.InScene && c.gameObject.activeInHierarchy;
-		internal static IEnumerable<GameObject> Live() => objects.Where(g => g.InScene && g.activeInHierarchy).ToList();
+		internal static IEnumerable<GameObject> Live() => objects.Where(g => g.InScene && g.activeInHierarchy);
 
 		internal static void Register(Component c)
 		{

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.UI;
@@ -25,6 +26,17 @@ public class MatchTests
 		Player gunship = Gunship(game);
 		Assert.Equal(("Gunship", 1), (gunship.name, gunship.teamID));
 		Assert.Equal(game.Players[1].name, game.Players[1].instance.GetComponent<AIPlayer>().nameTag.text);
+	}
+
+	[Fact]
+	public void Play_DrawsTheNamesAgainOnceAllAreTaken()
+	{
+		GameScene scene = Menu(2, 2);
+		scene.GamePrefab.GetComponent<GameManager>().randNames = new[] { "A", "B", "C" };
+		// Drawing a fourth name from three never ended, so the frame runs on its own thread.
+		Assert.True(Task.Run(() => Play(scene)).Wait(10000));
+		Assert.Equal(4, GameObject.FindGameObjectsWithTag("Player").Length);
+		Assert.Equal(3, scene.Game.Players.Skip(1).Take(3).Select(p => p.name).Distinct().Count());
 	}
 
 	[Fact]

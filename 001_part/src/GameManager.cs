@@ -160,6 +160,9 @@ public class GameManager:MonoBehaviour {
 
 	private string GetRandName() {
 		string rand = string.Empty;
+		// Once every name is taken, the names are drawn again from the full list.
+		if(Array.TrueForAll(randNames, n => usedNames.IndexOf(n + ",") > -1))
+			usedNames = string.Empty;
 		while (rand == string.Empty) {
 			rand = randNames[UnityEngine.Random.Range(0, randNames.Length)];
 			// usedNames is a comma-separated list, so each name is matched together with its

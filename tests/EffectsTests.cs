@@ -150,7 +150,19 @@ public class EffectsTests
 	[Fact]
 	public void RedCyanView_GivesTheMapCyanOriginalsAndRedClonesAndTurnsOnTheEyes()
 	{
-		Game();
+		Menu().Play();
+		// A stereo object with no clone, switched first, and a map mesh with no collider.
+		GameObject Plain(string name)
+		{
+			var plain = new GameObject(name);
+			plain.AddComponent<MeshFilter>();
+			plain.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
+			return plain;
+		}
+		Plain("Lone").AddComponent<StereoObject>().Cyan = Shader.Find("Cyan");
+		Plain("Bare").transform.parent = GameObject.FindWithTag("Map_Obj").transform;
+		GameScene.Frames(1);
+		Assert.Equal("Anaglyph/DontUseThisShaders/cyanTransAlpha", GameObject.Find("Bare").GetComponent<Renderer>().material.shader.name);
 		GameObject ground = GameObject.Find("Ground");
 		GameObject clone = ground.transform.Find("Ground (Stereo Clone)").gameObject;
 		Assert.Equal("Anaglyph/DontUseThisShaders/cyanTransAlpha", ground.GetComponent<Renderer>().material.shader.name);

@@ -82,8 +82,10 @@ public class StereoManager : MonoBehaviour {
 				MeshFilter mf = ob1.AddComponent (typeof(MeshFilter)) as MeshFilter;
 				mf.mesh = tr.GetComponent<MeshFilter>().mesh;
 				//MESH COLLIDER
-				MeshCollider mc = ob1.AddComponent (typeof(MeshCollider)) as MeshCollider;
-				mc.sharedMesh = tr.GetComponent<MeshCollider>().sharedMesh;				
+				if(tr.GetComponent<MeshCollider>() != null){
+					MeshCollider mc = ob1.AddComponent (typeof(MeshCollider)) as MeshCollider;
+					mc.sharedMesh = tr.GetComponent<MeshCollider>().sharedMesh;				
+				}
 				
 				
 				StereoObject so = tr.gameObject.AddComponent<StereoObject>();	

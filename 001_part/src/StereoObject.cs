@@ -36,7 +36,7 @@ public class StereoObject : MonoBehaviour {
 		GetComponent<Renderer>().material = temp;
 		Material temp2 = new Material(GetComponent<Renderer>().material);
 		temp2.shader= Red;
-		clone.GetComponent<Renderer>().material = temp2;
+		if(clone!=null) clone.GetComponent<Renderer>().material = temp2;
 	}
 	
 	public void ToggletoNormal(){

@@ -42,9 +42,8 @@ public class PlayerHealth : MonoBehaviour {
     public void addDamage (float damage) {
         health -= damage;
         GetComponent<AudioSource>().PlayOneShot(gunshipHit, 0.7f);
-        // Death starts only below zero; at exactly zero regeneration stops but no death sequence
-        // runs.
-        if (health < 0) {
+        // Death starts once health reaches zero.
+        if (health <= 0) {
             StartCoroutine("die");
         }
     }

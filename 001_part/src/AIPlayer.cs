@@ -498,6 +498,10 @@ public class AIPlayer : MonoBehaviour
         if (health <= 0)
         {
             killed = true;
+            // Death ends an attack on the gunship, so no rocket leaves at the respawn.
+            attackGunship = false;
+            oldattackGunship = false;
+            Stinger.SetActive(false);
 
             Marker.SetActive(false);
             // Moves deadTime just below 10 so Update switches into the respawn countdown. Without

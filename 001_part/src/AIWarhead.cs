@@ -15,8 +15,8 @@ public class AIWarhead : MonoBehaviour
         }
         //Rakete richtet sich auf das Ziel aus und fliegt geradeaus darauf zu
         transform.LookAt(add);
-        // Moves one unit per frame, so its speed depends on the frame rate.
-        transform.position += transform.forward;
+        // Moves 50 units per scaled second, whatever the frame rate.
+        transform.position += transform.forward * 50f * Time.deltaTime;
         //Explosion ausführen
         if (Vector3.Distance(add, transform.position) < 10f)
         {

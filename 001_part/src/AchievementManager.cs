@@ -63,9 +63,9 @@ public class AchievementManager : MonoBehaviour {
 	public void Update(){
 		AchievementsBtn.interactable = Social.localUser.authenticated;
 		if(Social.localUser.authenticated){
-			AchievementsBtn.gameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(200f, 200f, 136f, 1f);
+			AchievementsBtn.gameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(200f/255f, 200f/255f, 136f/255f, 1f);
 		}else{
-			AchievementsBtn.gameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(200f, 200f, 136f, 0.3f);
+			AchievementsBtn.gameObject.transform.GetChild(0).GetComponent<Image>().color = new Color(200f/255f, 200f/255f, 136f/255f, 0.3f);
 		}
 
 		// Uses scaled time, so paused time does not count. Flares_shot or NewGame resets the

@@ -121,9 +121,11 @@ public class StereoManager : MonoBehaviour {
 		// whole scene.
 		if(StereoMode!=OldStereoMode){
 			StObjects = FindObjectsOfType(typeof(StereoObject)) as StereoObject[];
-			for(int i=0;i<StObjects.Length;i++){				
+			// The loop runs once even with no StereoObject, so the eye cameras and OldStereoMode
+			// still follow the change.
+			for(int i=0;i<Mathf.Max(StObjects.Length, 1);i++){				
 				if(StereoMode){
-					StObjects[i].ToggletoStereoRedCyan();
+					if(i<StObjects.Length) StObjects[i].ToggletoStereoRedCyan();
 					Left.enabled=true;
 					Right.enabled=true;	
 					// Center draws every layer except 9 in both modes.
@@ -131,7 +133,7 @@ public class StereoManager : MonoBehaviour {
 					OldStereoMode=StereoMode;
 					}
 				if(!StereoMode){
-					StObjects[i].ToggletoNormal();
+					if(i<StObjects.Length) StObjects[i].ToggletoNormal();
 					Left.enabled=false;
 					Right.enabled=false;
 					Center.cullingMask = ~(1 << 9);

@@ -54,18 +54,20 @@ public class StereoManagerJS : MonoBehaviour
             // Only StereoObjectJS components active at the moment of the change are switched.
             this.StObjects = UnityEngine.Object.FindObjectsOfType(typeof(StereoObjectJS)) as StereoObjectJS[];
             int len = this.StObjects.Length;
-            for (int i = 0; i < len; i++)
+            // The body runs once even with no StereoObjectJS active, so the cameras, the saved mode
+            // and OldStereoMode still follow the change.
+            for (int i = 0; i < Mathf.Max(len, 1); i++)
             {
                 if (this.StereoMode == trueBool)
                 {
                     if (this.StereoScopicColor == stereoColor.RedCyan)
                     {
-                        this.StObjects[i].ToggletoStereoRedCyan();
+                        if (i < len) this.StObjects[i].ToggletoStereoRedCyan();
                         PlayerPrefs.SetInt("stereoMode", 1);
                     }
                     else if (this.StereoScopicColor == stereoColor.MagentaGreen)
                     {
-                        this.StObjects[i].ToggletoStereoGreenMagenta();
+                        if (i < len) this.StObjects[i].ToggletoStereoGreenMagenta();
                         PlayerPrefs.SetInt("stereoMode", 2);
                     }
                     this.Left.enabled = true;
@@ -77,7 +79,7 @@ public class StereoManagerJS : MonoBehaviour
                 }
                 if (!this.StereoMode)
                 {
-                    this.StObjects[i].ToggletoNormal();
+                    if (i < len) this.StObjects[i].ToggletoNormal();
                     this.Left.enabled = false;
                     this.Right.enabled = false;
                     // -513 clears bit 9, so the center camera draws every layer except layer 9.

@@ -162,6 +162,7 @@ namespace UnityEngine
 	{
 		public const float Infinity = float.PositiveInfinity;
 		public static float Lerp(float a, float b, float t) => a + (b - a) * Math.Clamp(t, 0f, 1f);
+		public static int Max(int a, int b) => Math.Max(a, b);
 	}
 
 	public static class Random

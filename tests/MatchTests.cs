@@ -29,12 +29,13 @@ public class MatchTests
 	}
 
 	[Fact]
-	public void Play_DrawsTheNamesAgainOnceAllAreTaken()
+	public async Task Play_DrawsTheNamesAgainOnceAllAreTaken()
 	{
 		GameScene scene = Menu(2, 2);
 		scene.GamePrefab.GetComponent<GameManager>().randNames = new[] { "A", "B", "C" };
 		// Drawing a fourth name from three never ended, so the frame runs on its own thread.
-		Assert.True(Task.Run(() => Play(scene)).Wait(10000));
+		Task play = Task.Run(() => Play(scene));
+		Assert.Same(play, await Task.WhenAny(play, Task.Delay(10000)));
 		Assert.Equal(4, GameObject.FindGameObjectsWithTag("Player").Length);
 		Assert.Equal(3, scene.Game.Players.Skip(1).Take(3).Select(p => p.name).Distinct().Count());
 	}

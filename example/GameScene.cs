@@ -244,7 +244,7 @@ public class GameScene
 
 	static AudioClip Sound(string name) => new AudioClip { name = name };
 
-	static GameObject Mesh(string name, GameObject parent, Vector3 position, Shader shader, bool collider)
+	public static GameObject Mesh(string name, GameObject parent, Vector3 position, Shader shader, bool collider)
 	{
 		GameObject node = Node(name, parent);
 		node.transform.localPosition = position;

@@ -152,15 +152,9 @@ public class EffectsTests
 	{
 		Menu().Play();
 		// A stereo object with no clone, switched first, and a map mesh with no collider.
-		GameObject Plain(string name)
-		{
-			var plain = new GameObject(name);
-			plain.AddComponent<MeshFilter>();
-			plain.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
-			return plain;
-		}
-		Plain("Lone").AddComponent<StereoObject>().Cyan = Shader.Find("Cyan");
-		Plain("Bare").transform.parent = GameObject.FindWithTag("Map_Obj").transform;
+		Shader standard = Shader.Find("Standard");
+		GameScene.Mesh("Lone", null, Vector3.zero, standard, false).AddComponent<StereoObject>().Cyan = Shader.Find("Cyan");
+		GameScene.Mesh("Bare", GameObject.FindWithTag("Map_Obj"), Vector3.zero, standard, false);
 		GameScene.Frames(1);
 		Assert.Equal("Anaglyph/DontUseThisShaders/cyanTransAlpha", GameObject.Find("Bare").GetComponent<Renderer>().material.shader.name);
 		GameObject ground = GameObject.Find("Ground");

@@ -37,7 +37,6 @@ public class StereoManagerJS : MonoBehaviour
 
     public virtual void LateUpdate()
     {
-        bool trueBool = true;
         // Each eye sits Eyesdistance from the parent origin, so the total eye separation is twice
         // that value, 0.04 at the default.
         this.Right.transform.localPosition = Vector3.right * this.Eyesdistance;
@@ -58,7 +57,7 @@ public class StereoManagerJS : MonoBehaviour
             // and OldStereoMode still follow the change.
             for (int i = 0; i < Mathf.Max(len, 1); i++)
             {
-                if (this.StereoMode == trueBool)
+                if (this.StereoMode)
                 {
                     if (this.StereoScopicColor == stereoColor.RedCyan)
                     {
@@ -82,8 +81,8 @@ public class StereoManagerJS : MonoBehaviour
                     if (i < len) this.StObjects[i].ToggletoNormal();
                     this.Left.enabled = false;
                     this.Right.enabled = false;
-                    // -513 clears bit 9, so the center camera draws every layer except layer 9.
-                    this.Center.cullingMask = -513;
+                    // The center camera draws every layer except layer 9.
+                    this.Center.cullingMask = ~(1 << 9);
                     this.OldStereoMode = this.StereoMode;
 
                     PlayerPrefs.SetInt("stereoMode", 0);

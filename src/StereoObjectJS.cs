@@ -16,13 +16,12 @@ public class StereoObjectJS : MonoBehaviour
 
     public virtual void Awake()
     {
-        bool trueBool = true;
         // Copies the base colour to the clone so both filtered passes start from the same colour.
         this.couleur = this.GetComponent<Renderer>().material.color;
         this.clone.GetComponent<Renderer>().material.color = this.couleur;
         // Applies the saved mode at spawn, for objects created after the manager last changed
         // mode.
-        if (this.InstantiateObject == trueBool)
+        if (this.InstantiateObject)
             this.InstantiateObjectFu();
     }
 
@@ -47,10 +46,10 @@ public class StereoObjectJS : MonoBehaviour
 
     public virtual void InstantiateObjectFu()
     {
-        int S3de = PlayerPrefs.GetInt("stereoMode");
-        if (S3de == 1)
+        int stereoMode = PlayerPrefs.GetInt("stereoMode");
+        if (stereoMode == 1)
             this.ToggletoStereoRedCyan();
-        else if (S3de == 2)
+        else if (stereoMode == 2)
             this.ToggletoStereoGreenMagenta();
     }
 

@@ -56,8 +56,8 @@ public class GameManager:MonoBehaviour {
 		Team2PointsUI.text = Team2Points + string.Empty;
 		// For example, 125.7 seconds shows as "2:05".
 		TimeLeftUI.text = ((int)(TimeLeft / 60)) + ":" + ((int)(TimeLeft % 60)).ToString("D2");
-		(Team1ProgUI.transform as RectTransform).sizeDelta = new Vector2((float)Team1Points / (float)maxPoints * 68.0f, 6);		
-		(Team2ProgUI.transform as RectTransform).sizeDelta = new Vector2((float)Team2Points / (float)maxPoints * 68.0f, 6);
+		(Team1ProgUI.transform as RectTransform).sizeDelta = new Vector2((float)Team1Points / maxPoints * 68.0f, 6);		
+		(Team2ProgUI.transform as RectTransform).sizeDelta = new Vector2((float)Team2Points / maxPoints * 68.0f, 6);
 
 		// EndStats sets timeScale to 0, so the early return above stops this check from firing
 		// again.
@@ -104,7 +104,7 @@ public class GameManager:MonoBehaviour {
 			temp.playerID = UnityEngine.Random.Range(10000, 99999);
 			temp.teamID = 1;
 			temp.name = GetRandName();
-			temp.instance = UnityEngine.Object.Instantiate(AIPrefab, GetSpawnPos(1), Quaternion.identity) as GameObject;
+			temp.instance = UnityEngine.Object.Instantiate(AIPrefab, GetSpawnPos(1), Quaternion.identity);
 			if(teamID == 1)
 				temp.instance.GetComponent<AIPlayer>().name = temp.name;
 			temp.instance.transform.LookAt(new Vector3(0, 0, 0));
@@ -119,7 +119,7 @@ public class GameManager:MonoBehaviour {
 			temp.playerID = UnityEngine.Random.Range(10000, 99999);
 			temp.teamID = 2;
 			temp.name = GetRandName();
-			temp.instance = UnityEngine.Object.Instantiate(AIPrefab, GetSpawnPos(2), Quaternion.identity) as GameObject;
+			temp.instance = UnityEngine.Object.Instantiate(AIPrefab, GetSpawnPos(2), Quaternion.identity);
 			if(teamID == 2)
 				temp.instance.GetComponent<AIPlayer>().name = temp.name;
 			temp.instance.transform.LookAt(new Vector3(0, 0, 0));
@@ -196,22 +196,22 @@ public class GameManager:MonoBehaviour {
 			temp = Team1Spawns;
 		else if(teamID == 2)
 			temp = Team2Spawns;
-		Vector3 GO = Vector3.zero;
+		Vector3 spawnPos = Vector3.zero;
 		// Vector3.zero marks a rejected draw, so a spawn point at the origin is never accepted.
 		// Draws repeat until the point is at least 2 units from every player on another team.
-		while(GO == Vector3.zero) {
-			GO = temp[UnityEngine.Random.Range(0, temp.Length)].transform.position;
+		while(spawnPos == Vector3.zero) {
+			spawnPos = temp[UnityEngine.Random.Range(0, temp.Length)].transform.position;
 			for (int i = 0; i < Players.Count; i++) {
 				// Teammates are ignored, and so is the gunship entry, which has no instance.
 				if(Players[i].teamID == teamID || Players[i].instance == null)
 					continue;
-				if(Vector3.Distance(Players[i].instance.transform.position, GO) < 2.0f) {
-					GO = Vector3.zero;
+				if(Vector3.Distance(Players[i].instance.transform.position, spawnPos) < 2.0f) {
+					spawnPos = Vector3.zero;
 					break;
 				}
 			}
 		}
-		return GO;
+		return spawnPos;
 	}
 
 	public void addKill(int killerID, int victimeID) {
@@ -276,11 +276,11 @@ public class GameManager:MonoBehaviour {
 			GameObject temp = null;
 			if(p.teamID == 1) {
 				team1Numb += 1;
-				temp = UnityEngine.Object.Instantiate(PlayerTeam1Score, new Vector3(0, -35 * team1Numb, 0), transform.rotation) as GameObject;
+				temp = UnityEngine.Object.Instantiate(PlayerTeam1Score, new Vector3(0, -35 * team1Numb, 0), transform.rotation);
 			}
 			else if(p.teamID == 2) {
 				team2Numb += 1;
-				temp = UnityEngine.Object.Instantiate(PlayerTeam2Score, new Vector3(0, -35 * team2Numb, 0), transform.rotation) as GameObject;
+				temp = UnityEngine.Object.Instantiate(PlayerTeam2Score, new Vector3(0, -35 * team2Numb, 0), transform.rotation);
 			}
 			temp.transform.Find("Rang").GetComponent<Text>().text = i + string.Empty;
 			temp.transform.Find("Name").GetComponent<Text>().text = p.name;

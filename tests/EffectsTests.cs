@@ -6,7 +6,7 @@ using UnityStandardAssets.CrossPlatformInput;
 using Xunit;
 using static Scene;
 
-// Jobs 17 to 25: sounds, missile alert, camera aim and shake, sun, timed removal, ragdoll, NavMesh
+// Sounds, missile alert, camera aim and shake, sun, timed removal, ragdoll, NavMesh
 // sources and the red/cyan view.
 public class EffectsTests
 {

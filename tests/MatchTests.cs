@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Scene;
 
-// Jobs 3, 4, 5, 13 and 14: play, the match loop, the scoreboard, the gunship's health and its hit feedback.
+// Play, the match loop, the scoreboard, the gunship's health and its hit feedback.
 public class MatchTests
 {
 	[Fact]

@@ -3,7 +3,7 @@ using UnityEngine;
 using Xunit;
 using static Scene;
 
-// Jobs 1, 2, 6, 7, 15, 16 and 26: the menu, settings, pause menu, achievements, tips and saved stereo mode.
+// The menu, settings, pause menu, achievements, tips and saved stereo mode.
 public class MenuTests
 {
 	[Theory]

@@ -4,7 +4,7 @@ using UnityEngine.AI;
 using Xunit;
 using static Scene;
 
-// Jobs 8 to 12: the soldiers' AI, death and respawn, the gunship attack, the Stinger and its rocket.
+// The soldiers' AI, death and respawn, the gunship attack, the Stinger and its rocket.
 public class SoldierTests
 {
 	[Fact]

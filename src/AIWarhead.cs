@@ -8,17 +8,17 @@ public class AIWarhead : MonoBehaviour
 	void Update () 
     {
         //Zielrichtung wird von Kamera auf die Flares verlegt, wenn welche da sind
-        Vector3 add = Camera.main.transform.position;
+        Vector3 target = Camera.main.transform.position;
         if(GameObject.FindWithTag("Flares") != null)
         {
-            add = GameObject.FindGameObjectsWithTag("Flares")[0].transform.position;
+            target = GameObject.FindGameObjectsWithTag("Flares")[0].transform.position;
         }
         //Rakete richtet sich auf das Ziel aus und fliegt geradeaus darauf zu
-        transform.LookAt(add);
+        transform.LookAt(target);
         // Moves 50 units per scaled second, whatever the frame rate.
         transform.position += transform.forward * 50f * Time.deltaTime;
         //Explosion ausführen
-        if (Vector3.Distance(add, transform.position) < 10f)
+        if (Vector3.Distance(target, transform.position) < 10f)
         {
             //Wenn keine Flares aktiv sind, dem Spieler Schaden zufügen
             if (GameObject.FindWithTag("Flares") == null)
